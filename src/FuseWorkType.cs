@@ -1,0 +1,4 @@
+// The type of Fuse3D.fuseWorkTime, which nothing reads.
+public enum FuseWorkType
+{
+}

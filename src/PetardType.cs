@@ -1,0 +1,6 @@
+public enum PetardType
+{
+    Firework,
+    FireworkOff,
+    Petard
+}
