@@ -84,8 +84,15 @@ public class Fuse3D : MonoBehaviour {
         }
         SoundPlayer.Instance.PlaySound(effectSound.name);
 
-        // Pays once per object, because the effect fires only once.
-        EpicGame.Instance.AddCurrency();
+        // Pays once per object, because the effect fires only once, through the running scene's game.
+        if (EpicGame.Instance)
+        {
+            EpicGame.Instance.AddCurrency();
+        }
+        else
+        {
+            LABGame.Instance.AddCurrency();
+        }
     }
 
     public void Play()

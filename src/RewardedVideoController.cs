@@ -100,6 +100,11 @@ public class RewardedVideoController : MonoBehaviour
     {
         Instance = this;
 
+        if (clearPrefsOnStart)
+        {
+            PlayerPrefs.DeleteAll();
+        }
+
         AdMob.OnRewardedVideoShown += PlaySuccess;
         AdMob.OnRewardedVideoShown += CloseRewardDialog;
         AdMob.OnRewardedVideoShown += CloseSimpleLockDialog;
