@@ -12,6 +12,7 @@ using UnityStandardAssets.CrossPlatformInput;
 public class Scene
 {
     public dynamic select, game;
+    public AdMob adMob;
     public RewardedVideoController rewards;
     public GyroChecker gyroChecker;
     public GameObject camera;
@@ -22,13 +23,15 @@ public class Scene
     List<UILabel> labels = new List<UILabel>();
     List<(string command, GameObject button, Action tap)> buttons = new List<(string, GameObject, Action)>();
 
-    public static Scene Load(string name)
+    // inspector, if given, sets inspector values before the scene is activated.
+    public static Scene Load(string name, Action<Scene> inspector = null)
     {
         Engine.Reset();
         TextWriter output = Console.Out;
         Console.SetOut(TextWriter.Null);
         Scene scene = new Scene();
         scene.Build(name);
+        if (inspector != null) inspector(scene);
         Console.SetOut(output);
         scene.root.SetActive(true);
         Engine.Frame(0f);
@@ -40,7 +43,8 @@ public class Scene
         bool lab = name == "LAB";
         root = new GameObject(name);
         root.SetActive(false);
-        Make("AdMob", root).AddComponent<AdMob>().useRewardBasedVideo = true;
+        adMob = Make("AdMob", root).AddComponent<AdMob>();
+        adMob.useRewardBasedVideo = true;
         AudioClip fuse = new AudioClip { name = "fuse" }, boom = new AudioClip { name = "boom" };
         Make("SoundPlayer", root).AddComponent<SoundPlayer>().clips.AddRange(new[] { fuse, boom });
         rewards = Make("RewardedVideoController", root).AddComponent<RewardedVideoController>();
@@ -65,7 +69,7 @@ public class Scene
         GameObject ground = Make("Ground", scene3D);
         ground.layer = 8;
         ground.transform.localPosition = new Vector3(0, -0.5f, 0);
-        ground.AddComponent<Collider>().size = new Vector3(20, 1, 20);
+        ground.AddComponent<Collider>().size = new Vector3(40, 1, 40);
         game._layerMask = (LayerMask)(1 << 8);
         GameObject holder = Make("Prefabs", root, false);
         for (int i = 0; i < prefabs.Length; i++) prefabs[i] = Firework(i, holder, fuse, boom);
