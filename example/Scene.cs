@@ -191,9 +191,9 @@ public class Scene
     public string Tap(string line)
     {
         string[] words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-        float number;
+        float number = 0f;
         float[] numbers = words.Skip(1).TakeWhile(w => float.TryParse(w, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
-            .Select(w => float.Parse(w, CultureInfo.InvariantCulture)).ToArray();
+            .Select(w => number).ToArray();
         var named = buttons.Where(b => b.command == words[0]).ToList();
         var shown = named.FirstOrDefault(b => b.button.activeInHierarchy && b.button.GetComponent<Collider>().enabled);
         if (words[0] == "look" && numbers.Length == 2)

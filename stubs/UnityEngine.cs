@@ -188,6 +188,11 @@ public static class Engine
             if (b.gameObject.activeInHierarchy) b.Send("OnApplicationQuit");
     }
 
+    internal static IEnumerable<T> Active<T>() where T : Component
+    {
+        return all.OfType<T>().Where(c => c.gameObject.activeInHierarchy);
+    }
+
     public static void Reset()
     {
         foreach (Transform root in all.OfType<Transform>().Where(t => t.parent == null).ToList())
@@ -304,7 +309,7 @@ public static class Physics
     {
         hitInfo = new RaycastHit();
         bool hit = false;
-        foreach (Collider c in all<Collider>().Where(c => c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0))
+        foreach (Collider c in Engine.Active<Collider>().Where(c => c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0))
         {
             float near = 0, far = maxDistance;
             for (int i = 0; i < 3; i++)
@@ -322,16 +327,11 @@ public static class Physics
         }
         return hit;
     }
-
-    internal static IEnumerable<T> all<T>() where T : Component
-    {
-        return Engine.all.OfType<T>().Where(c => c.gameObject.activeInHierarchy);
-    }
 }
 
 public class Camera : Behaviour
 {
-    public static Camera main { get { return Physics.all<Camera>().FirstOrDefault(c => c.enabled); } }
+    public static Camera main { get { return Engine.Active<Camera>().FirstOrDefault(c => c.enabled); } }
 }
 
 public static class Screen
@@ -386,7 +386,7 @@ public class AudioSource : Behaviour
     public void Play()
     {
         isPlaying = true;
-        Console.WriteLine((loop ? "loop " : "sound ") + clip.name + (loop ? " started" : ""));
+        Console.WriteLine(loop ? "loop " + clip.name + " started" : "sound " + clip.name);
     }
 
     public void Stop()
