@@ -317,8 +317,9 @@ public static class Physics
                 float o = ray.origin[i], d = ray.direction[i];
                 float lo = c.transform.position[i] - c.size[i] / 2, hi = lo + c.size[i];
                 if (d == 0) { if (o < lo || o > hi) far = -1; continue; }
-                near = Math.Max(near, Math.Min((lo - o) / d, (hi - o) / d));
-                far = Math.Min(far, Math.Max((lo - o) / d, (hi - o) / d));
+                float toLo = (lo - o) / d, toHi = (hi - o) / d;
+                near = Math.Max(near, Math.Min(toLo, toHi));
+                far = Math.Min(far, Math.Max(toLo, toHi));
             }
             if (near > far) continue;
             maxDistance = near;
