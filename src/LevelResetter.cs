@@ -13,7 +13,7 @@ using UnityEngine;
                     if (resetTime > 0)
                     {
                         // Example: resetTime 2, lifetime 1.5 and duration 5 give endTime 8.
-                        // Emission stops once timer reaches 3, and timer returns to 0 at 8.
+                        // Emission stops once timer reaches 3, and at 8 it plays again and timer returns to 0.
                         endTime = resetTime * GetComponent<ParticleSystem>().startLifetime + GetComponent<ParticleSystem>().duration;
                     }
 				}
@@ -28,7 +28,7 @@ using UnityEngine;
                         }
                         if (timer >= endTime)
                         {
-
+                            GetComponent<ParticleSystem>().Play();
                             timer = 0;
                         }
         

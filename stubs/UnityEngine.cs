@@ -407,6 +407,12 @@ public class ParticleSystem : Component
         isPlaying = false;
         Console.WriteLine(gameObject.name + " particles stopped");
     }
+
+    public void Play()
+    {
+        isPlaying = true;
+        Console.WriteLine(gameObject.name + " particles played");
+    }
 }
 
 // Kept in a file, so that values last from one run to the next.

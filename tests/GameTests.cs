@@ -135,7 +135,7 @@ public class GameTests
     }
 
     [Fact]
-    public void LevelResetterStopsParticlesAtResetTimeTimesStartLifetime()
+    public void LevelResetterStopsParticlesAtResetTimeTimesStartLifetimeAndReplaysThemAtTheEnd()
     {
         Scene scene = Scene.Load("Epic");
         ParticleSystem particles = Place(scene, 0).effectObject.GetComponent<ParticleSystem>();
@@ -143,6 +143,8 @@ public class GameTests
         Assert.True(particles.isPlaying);
         Tap(scene, "wait 0.2");
         Assert.False(particles.isPlaying);
+        Tap(scene, "wait 5.2");
+        Assert.True(particles.isPlaying);
     }
 
     [Fact]
