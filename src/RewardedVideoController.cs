@@ -185,15 +185,15 @@ public class RewardedVideoController : MonoBehaviour
                         {
                             float key = 1f;
 
-                            if (!dontUseMultipliers)
+                            if (!dontUseMultipliers && index - 1 < itemsRewardMultiplier.Length)
                             {
                                 key = itemsRewardMultiplier[index - 1];
                             }
 
                             // Example with the defaults (base 2000, free 500): the first shop item
                             // has index 2 and key 1.25, giving 500*1 + (int)(1000*2.5) = 3000. The
-                            // second gives 1000 + 3750 = 4750. With multipliers on, the
-                            // seven-entry default array holds at most six shop items.
+                            // second gives 1000 + 3750 = 4750. Shop items past the end of the
+                            // array keep key 1, as AddCurrency does there.
                             item.price = (freeRewardAmount * (index - 1)) + ((int)(startVideoRewardAmount / 2 * (index * key)));
                         }
 
@@ -242,9 +242,10 @@ public class RewardedVideoController : MonoBehaviour
 			buyPriceLabel.text = "-" + currentLockItem.price.ToString();
         }
 
-        if (!dontUseMultipliers)
+        if (!dontUseMultipliers && item.itemIndex - 1 < itemsRewardMultiplier.Length)
         {
-            // The index is shifted by one, so itemIndex 2 reads entry 1 (1.25 by default).
+            // The index is shifted by one, so itemIndex 2 reads entry 1 (1.25 by default). Items
+            // past the end of the array show no multiplier, as AddCurrency pays them none.
             multiplierLabel.text = itemsRewardMultiplier[item.itemIndex - 1] + "";
             multiplierLabel.transform.parent.gameObject.SetActive(true);
         }

@@ -178,6 +178,21 @@ public class GameTests
         scene.rewards.SetLockItem(scene.rewards.lockItems[0]);
         Assert.Same(scene.rewards.lockItems[3], scene.rewards.currentLockItem);
         Assert.Contains("2 GlobalLocks", Said());
+        scene = Scene.Load("Epic", loading =>
+        {
+            GameObject[] items = loading.items.Concat(Enumerable.Range(5, 5).Select(i => new GameObject("Item" + i))).ToArray();
+            for (int i = 5; i < items.Length; i++)
+            {
+                items[i].transform.parent = items[0].transform.parent;
+                items[i].SetActive(false);
+                LockItem item = items[i].AddComponent<LockItem>();
+                item.typeLock = TypeOfLock.Shop;
+                loading.rewards.lockItems.Add(item);
+            }
+            loading.select.selectItems = items;
+        });
+        Tap(scene, "left");
+        Assert.Equal("currency 0 | price 11500 | free in 0m:00s | video in 0m:00s", scene.Labels());
     }
 
     [Fact]
