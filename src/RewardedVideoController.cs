@@ -96,15 +96,8 @@ public class RewardedVideoController : MonoBehaviour
         AdMob.OnRewardedVideoNotShown -= CloseShopLockDialog;
     }
 
-    private void Awake()
+    private void OnEnable()
     {
-        Instance = this;
-
-        if (clearPrefsOnStart)
-        {
-            PlayerPrefs.DeleteAll();
-        }
-
         AdMob.OnRewardedVideoShown += PlaySuccess;
         AdMob.OnRewardedVideoShown += CloseRewardDialog;
         AdMob.OnRewardedVideoShown += CloseSimpleLockDialog;
@@ -114,6 +107,16 @@ public class RewardedVideoController : MonoBehaviour
         AdMob.OnRewardedVideoNotShown += CloseRewardDialog;
         AdMob.OnRewardedVideoNotShown += CloseSimpleLockDialog;
         AdMob.OnRewardedVideoNotShown += CloseShopLockDialog;
+    }
+
+    private void Awake()
+    {
+        Instance = this;
+
+        if (clearPrefsOnStart)
+        {
+            PlayerPrefs.DeleteAll();
+        }
 
         // Increase Video reward 
         startVideoRewardAmount = videoRewardAmount;
