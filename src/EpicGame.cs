@@ -40,7 +40,7 @@ public class EpicGame : MonoBehaviour
         // only. A miss spawns nothing.
         if (Physics.Raycast(ray, out hit, 10f, _layerMask))
         {
-            GameObject newFr = (GameObject)Instantiate(currentGameItemPrefab, hit.point, Quaternion.identity);
+            Instantiate(currentGameItemPrefab, hit.point, Quaternion.identity);
             Debug.DrawLine(ray.origin, hit.point);
         }
     }

@@ -33,7 +33,7 @@ public class LABGame : MonoBehaviour
         // Only hits within 10 units on layers in _layerMask count; a miss places nothing.
         if (Physics.Raycast(ray, out hit, 10, _layerMask))
         {
-            GameObject firework = Instantiate(currentGameItemPrefab, hit.point, Quaternion.identity) as GameObject;
+            Instantiate(currentGameItemPrefab, hit.point, Quaternion.identity);
 
           
             Debug.DrawLine(ray.origin, hit.point);
