@@ -304,14 +304,14 @@ public class RewardedVideoController : MonoBehaviour
     private void CheckForVideoRewardIncrease()
     {
         int increaseReward = 0;
-        // This is the rounding unit: 100, or 10 when the base reward is below 100. Each available
+        // The rounding unit is 100, or 10 when the base reward is below 100. Each available
         // shop item adds a quarter of the base, rounded down to the unit. A base of 2000 adds 500
         // per item. A base of 90 adds 20, and a base under 40 adds nothing.
-        int assless = 100;
+        int roundingUnit = 100;
 
-        if (startVideoRewardAmount < assless)
+        if (startVideoRewardAmount < roundingUnit)
         {
-            assless /= 10;
+            roundingUnit /= 10;
         }
 
         foreach (LockItem item in shopItems)
@@ -319,7 +319,7 @@ public class RewardedVideoController : MonoBehaviour
             if (item.available)
             {
                 // 1/4 of startVideoRewardAmount
-                increaseReward += ((startVideoRewardAmount / 4) / assless) * assless;
+                increaseReward += ((startVideoRewardAmount / 4) / roundingUnit) * roundingUnit;
             }
         }
 
@@ -508,7 +508,7 @@ public class RewardedVideoController : MonoBehaviour
     static int mins;
     static int hours;
 
-    static float microsecs;
+    static float fractionSecs;
 
     /// <summary>
     /// Results are kept in shared static fields. Fractions are truncated: 3725 gives "1h:02m",
@@ -516,7 +516,7 @@ public class RewardedVideoController : MonoBehaviour
     /// </summary>
     public static string SecondsToTime(float seconds)
     {
-        microsecs = seconds - (int)seconds;
+        fractionSecs = seconds - (int)seconds;
         if (seconds > 3600)
         {
             hours = (int)seconds / 3600;
