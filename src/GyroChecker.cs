@@ -5,7 +5,7 @@ public class GyroChecker : MonoBehaviour
 {
     public static GyroChecker Instance;
 
-    EpicGame GS;
+    EpicGame epicGame;
 
     // Gyro Settings
     public GyroController gyroScript;
@@ -23,7 +23,7 @@ public class GyroChecker : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        GS = EpicGame.Instance;
+        epicGame = EpicGame.Instance;
         CheckSystem();
     }
 
@@ -46,7 +46,7 @@ public class GyroChecker : MonoBehaviour
 
     public void SelectTouch()
     {
-        isGyro = false;;
+        isGyro = false;
     }
 
     public void SetGyroChecker()
